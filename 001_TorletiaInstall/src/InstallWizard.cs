@@ -105,6 +105,7 @@ namespace Torletia.Install
 		[STAThread()]
 		static void Main()
 		{
+			XmlConfigurator.Configure();
 			Application.Run(new InstallWizard());
 		}
 

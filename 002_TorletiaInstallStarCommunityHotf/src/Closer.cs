@@ -5,7 +5,6 @@ using System.Data.SqlClient;
 using Torletia.Install.Wizard;
 using Torletia.Install.Wizard.Steps;
 using Torletia.Install.Wizard.Data;
-using Torletia.Install.Wizard.Security;
 using Torletia.Install.Wizard.Controls;
 using Microsoft.Win32;
 
@@ -21,6 +20,16 @@ namespace Torletia.Install.StarCommunity.Hotfix2401
 
 		public Closer(BaseWizard wizard) : base(wizard)
 		{
+		}
+
+		public override Version InstallVersion
+		{
+			get { return new Version(HOTFIX_VERSION); }
+		}
+
+		public override string BaseName
+		{
+			get { return RESOURCE_NAME; }
 		}
 
 		public override OverviewCollection GetOverview()

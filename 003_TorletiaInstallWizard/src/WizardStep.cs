@@ -12,6 +12,7 @@ namespace Torletia.Install.Wizard
 		{
 			Ask = 0, //(default)
 			AlwaysAllow,
+			Disallow,
 		}
 
 		public enum PageLayout 

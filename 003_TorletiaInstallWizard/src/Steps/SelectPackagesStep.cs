@@ -30,8 +30,7 @@ namespace Torletia.Install.Wizard.Steps {
             // 
             this.Controls.Add(this.checkedListBoxPackages);
             this.Name = "SelectPackagesStep";
-            this.NextStep = "licensing";
-            this.PreviousStep = "sqlserver";
+            this.NextStep = "sqlserver";
             this.StepDescription = "Select the packages to install";
             this.StepTitle = "Installation packages";
             this.ValidateStep += new System.ComponentModel.CancelEventHandler(this.SelectPackagesStep_ValidateStep);
