@@ -35,6 +35,9 @@ namespace Torletia.Install.Tests
 				Assert.True(File.Exists(Path.Combine(site, "Content/Hotfix2401.txt")));
 				Assert.Equal("2.4.0.1", File.ReadAllText(Path.Combine(site, "Torletia/Versions/sc2401")));
 				Assert.Equal("2.4.0.1", DatabaseHelper.GetSetting("starcommunity_version"));
+
+				WizardDriver.Next(wizard);
+				Assert.False(Directory.Exists("Setup Data"));
 			}
 			using (InstallWizard wizard = WizardDriver.ToOverview())
 			{

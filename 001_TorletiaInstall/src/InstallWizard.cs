@@ -185,7 +185,7 @@ namespace Torletia.Install
 
 		private void InstallWizard_FinishClicked(object sender, EventArgs e)
 		{
-			if (Directory.Exists("Setup Data\\"))
+			if (Directory.Exists("Setup Data"))
 			{
 				try
 				{
