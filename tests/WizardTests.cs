@@ -24,6 +24,9 @@ namespace Torletia.Install.Tests
 				Assert.NotNull(wizard.GetStep("failure"));
 				Assert.Equal("overview", wizard.GetStep("licensing").NextStep);
 				Assert.Equal("licensing", wizard.GetStep("overview").PreviousStep);
+
+				WizardDriver.Find<System.Windows.Forms.Button>(wizard, "back").PerformClick();
+				Assert.IsType<SelectPackagesStep>(wizard.CurrentStep);
 			}
 		}
 	}
