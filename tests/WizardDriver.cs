@@ -59,8 +59,9 @@ namespace Torletia.Install.Tests
 		{
 			using (SqlConnection connection = new SqlConnection("Data Source=" + Server + ";User ID=sa"))
 			{
-				SqlCommand command = new SqlCommand("UPDATE tblSettings SET Value = @Value WHERE Name = 'starcommunity_version'", connection);
+				SqlCommand command = new SqlCommand("UPDATE tblSettings SET Value = @Value WHERE Name = @Name", connection);
 				command.Parameters.AddWithValue("@Value", version);
+				command.Parameters.AddWithValue("@Name", "starcommunity_version");
 				connection.Open();
 				command.ExecuteNonQuery();
 			}
