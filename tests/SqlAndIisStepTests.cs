@@ -35,7 +35,7 @@ namespace Torletia.Install.Tests
 		public void BatchesSplitAtGoApplyOnCommitAndNoneAfterRollback()
 		{
 			string script = "CREATE TABLE tblBatchTest (Name NVARCHAR(50))\nGO\nINSERT INTO tblBatchTest (Name) VALUES ('row')\ngo\n";
-			using (SqlConnection connection = new SqlConnection("Data Source=" + WizardDriver.Server + ";User ID=sa"))
+			using (SqlConnection connection = new SqlConnection(WizardDriver.ConnectionString))
 			{
 				connection.Open();
 				SqlTransaction transaction = connection.BeginTransaction();

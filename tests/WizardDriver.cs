@@ -15,6 +15,7 @@ namespace Torletia.Install.Tests
 	public static class WizardDriver
 	{
 		public const string Server = "127.0.0.1,14330";
+		public const string ConnectionString = "Data Source=" + Server + ";User ID=sa";
 
 		public static InstallWizard Open()
 		{
@@ -57,7 +58,7 @@ namespace Torletia.Install.Tests
 		/// <summary>Sets the version an installed product records in the stand-in database.</summary>
 		public static void SetInstalledVersion(string version)
 		{
-			using (SqlConnection connection = new SqlConnection("Data Source=" + Server + ";User ID=sa"))
+			using (SqlConnection connection = new SqlConnection(ConnectionString))
 			{
 				SqlCommand command = new SqlCommand("UPDATE tblSettings SET Value = @Value WHERE Name = @Name", connection);
 				command.Parameters.AddWithValue("@Value", version);
