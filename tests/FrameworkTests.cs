@@ -30,6 +30,26 @@ namespace Torletia.Install.Tests
 		}
 
 		[Fact]
+		public void ACorruptArchiveFailsWithTheArchiveAndTheFileClosed()
+		{
+			MemoryStream zip = new MemoryStream();
+			ZipOutputStream output = new ZipOutputStream(zip);
+			output.IsStreamOwner = false;
+			ZipEntry entry = new ZipEntry("payload.bin");
+			entry.CompressionMethod = CompressionMethod.Stored;
+			output.PutNextEntry(entry);
+			output.Write(new byte[20000], 0, 20000);
+			output.Close();
+			byte[] corrupt = zip.ToArray();
+			corrupt[10000] = 1;
+			MemoryStream archive = new MemoryStream(corrupt);
+
+			Assert.Throws<ZipException>(() => ResourceHandler.DeflateSetupResource(archive, "corrupt"));
+			Assert.False(archive.CanRead);
+			File.ReadAllBytes(Path.Combine(ResourceHandler.GetSetupResourcePath("corrupt"), "payload.bin"));
+		}
+
+		[Fact]
 		public void CopyKeepsAnExistingFileWhenTheDelegateSaysNo()
 		{
 			string source = NewFolder(), destination = NewFolder();
@@ -65,6 +85,7 @@ namespace Torletia.Install.Tests
 				TextBoxWriter writer = new TextBoxWriter(box);
 				writer.Write("first ");
 				writer.Write("second ");
+				writer.Flush();
 				box.CreateControl();
 				writer.Write("third");
 

@@ -179,6 +179,8 @@ namespace Torletia.Install
 				{
 					log.Error("Step creation failed.", ex);
 					MessageBox.Show(ex.Message, "Step Creation Failed", MessageBoxButtons.OK, MessageBoxIcon.Error);
+					this.AddStep("failure", new FailureStep());
+					this.CurrentStep.NextStep = "failure";
 				}
 			}
 		}

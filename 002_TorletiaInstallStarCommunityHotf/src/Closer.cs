@@ -84,10 +84,11 @@ namespace Torletia.Install.StarCommunity.Hotfix2401
 			if( m_installDbHotfix )
 			{
 				progressForm.SetProgress(50, "Updating Database...");
-				StreamReader sr = new StreamReader(dbPath);
-				DatabaseHelper dbHelper = new DatabaseHelper();
-				dbHelper.ExecuteNonQueryBatch(sr, transaction);
-				sr.Close();
+				using (StreamReader sr = new StreamReader(dbPath))
+				{
+					DatabaseHelper dbHelper = new DatabaseHelper();
+					dbHelper.ExecuteNonQueryBatch(sr, transaction);
+				}
 				progressForm.SetProgress(100, null);
 			}
 		}

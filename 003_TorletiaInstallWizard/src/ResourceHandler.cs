@@ -43,51 +43,51 @@ namespace Torletia.Install.Wizard
 
             // Entries are written under "Setup Data\<resourceName>\", and File.Create overwrites
             // existing files.
-            ZipInputStream s = new ZipInputStream(stream);
-            ZipEntry theEntry = null;
-            while ((theEntry = s.GetNextEntry()) != null)
+            using (ZipInputStream s = new ZipInputStream(stream))
             {
-                // This check runs before any folder or file is created for the entry. An entry
-                // such as "..\x" throws InvalidDataException and nothing is written for it, but
-                // entries extracted before it stay on disk.
-                CheckEntryWithinDirectory(System.IO.Path.Combine(SETUP_DATA_DIR, resourceName), theEntry.Name);
-
-                string directoryName = System.IO.Path.GetDirectoryName(System.IO.Path.Combine(SETUP_DATA_DIR + resourceName, theEntry.Name));
-                string fileName = System.IO.Path.GetFileName(System.IO.Path.Combine(SETUP_DATA_DIR + resourceName, theEntry.Name));
-
-                // create directory
-                System.IO.Directory.CreateDirectory(directoryName);
-
-                // Directory entries end in a separator, which gives an empty file name. For them
-                // only the folder is created.
-                if (fileName != String.Empty)
+                ZipEntry theEntry = null;
+                while ((theEntry = s.GetNextEntry()) != null)
                 {
-                    string fileDumpDir = System.IO.Path.Combine(System.IO.Path.Combine(SETUP_DATA_DIR, resourceName), theEntry.Name);
+                    // This check runs before any folder or file is created for the entry. An entry
+                    // such as "..\x" throws InvalidDataException and nothing is written for it, but
+                    // entries extracted before it stay on disk.
+                    CheckEntryWithinDirectory(System.IO.Path.Combine(SETUP_DATA_DIR, resourceName), theEntry.Name);
 
-                    Debug.LogInfoFormat("Deflating file to: {0}.", fileDumpDir);
+                    string directoryName = System.IO.Path.GetDirectoryName(System.IO.Path.Combine(SETUP_DATA_DIR + resourceName, theEntry.Name));
+                    string fileName = System.IO.Path.GetFileName(System.IO.Path.Combine(SETUP_DATA_DIR + resourceName, theEntry.Name));
 
-                    System.IO.FileStream streamWriter = System.IO.File.Create(fileDumpDir);
-                    int size = BUFF_SIZE;
-                    byte[] data = new byte[BUFF_SIZE];
+                    // create directory
+                    System.IO.Directory.CreateDirectory(directoryName);
 
-                    // Read returns only the current entry's bytes and returns 0 at the end of that
-                    // entry.
-                    while ((size = s.Read(data, 0, data.Length)) > 0)
+                    // Directory entries end in a separator, which gives an empty file name. For them
+                    // only the folder is created.
+                    if (fileName != String.Empty)
                     {
-                        streamWriter.Write(data, 0, size);
+                        string fileDumpDir = System.IO.Path.Combine(System.IO.Path.Combine(SETUP_DATA_DIR, resourceName), theEntry.Name);
+
+                        Debug.LogInfoFormat("Deflating file to: {0}.", fileDumpDir);
+
+                        using (System.IO.FileStream streamWriter = System.IO.File.Create(fileDumpDir))
+                        {
+                            int size = BUFF_SIZE;
+                            byte[] data = new byte[BUFF_SIZE];
+
+                            // Read returns only the current entry's bytes and returns 0 at the end of that
+                            // entry.
+                            while ((size = s.Read(data, 0, data.Length)) > 0)
+                            {
+                                streamWriter.Write(data, 0, size);
+                            }
+                        }
                     }
 
-                    streamWriter.Close();
+                    // Progress counts compressed bytes consumed from the underlying stream, so that
+                    // stream must support Length and Position. For example, 3,000 of 12,000 bytes read
+                    // reports 25.
+                    if (progressForm != null)
+                        progressForm.SetProgress((int)((double)stream.Position / (double)stream.Length * 100), null);
                 }
-
-                // Progress counts compressed bytes consumed from the underlying stream, so that
-                // stream must support Length and Position. For example, 3,000 of 12,000 bytes read
-                // reports 25.
-                if (progressForm != null)
-                    progressForm.SetProgress((int)((double)stream.Position / (double)stream.Length * 100), null);
             }
-
-            s.Close();
 
             Debug.LogInfo("Deflating Setup Resource Succeeded");
         }

@@ -33,8 +33,8 @@ namespace Torletia.Install.Wizard.Logging {
 				if(sb != null) {
 					AppendToTextBox(sb.ToString());
 				}
+				sb = null;
 			}
-			sb = null;
 		}
 
 		public override void Write(char c) {
