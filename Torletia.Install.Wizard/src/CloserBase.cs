@@ -4,7 +4,6 @@ using System.IO;
 using System.Text;
 using Torletia.Install.Wizard.Controls;
 using System.Xml.XPath;
-using XPathService = System.Xml.XPath.XPathNavigator;
 
 namespace Torletia.Install.Wizard {
     public abstract class CloserBase {
@@ -44,8 +43,7 @@ namespace Torletia.Install.Wizard {
                 StreamReader sr = new StreamReader(infile);
                 string verStr = sr.ReadToEnd();
                 sr.Close();
-                Version v = new Version(verStr);
-                return v;
+                return new Version(verStr);
             } catch (ArgumentException) {
             } catch (FormatException) {
             } catch (OverflowException) {

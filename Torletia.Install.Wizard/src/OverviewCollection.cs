@@ -21,12 +21,12 @@ namespace Torletia.Install.Wizard
         #region Public Methods
         public void Add(OverviewItem item)
         {
-            this.List.Add((object)item);
+            this.List.Add(item);
         }
 
         public void Remove(OverviewItem item)
         {
-            this.List.Remove((object)item);
+            this.List.Remove(item);
         }
         #endregion Public Methods
 

@@ -85,7 +85,7 @@ namespace Torletia.Install.Wizard
                     // stream must support Length and Position. For example, 3,000 of 12,000 bytes read
                     // reports 25.
                     if (progressForm != null)
-                        progressForm.SetProgress((int)((double)stream.Position / (double)stream.Length * 100), null);
+                        progressForm.SetProgress((int)((double)stream.Position / stream.Length * 100), null);
                 }
             }
 
