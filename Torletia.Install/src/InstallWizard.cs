@@ -116,8 +116,7 @@ namespace Torletia.Install
 			// Must run before the skip flags are read here and in InstallWizard_NextClicked.
 			Settings.LoadSettings();
             
-			SelectPackagesStep psStep = new SelectPackagesStep();
-			this.AddStep("packages", psStep);
+			this.AddStep("packages", new SelectPackagesStep());
 
 			if (!Settings.SkipDefaultSteps)
 			{
@@ -167,9 +166,9 @@ namespace Torletia.Install
 					// overview.
 					prevStep.NextStep = "overview";
                                     
-					OverviewStep lpStep = new OverviewStep();
-					lpStep.PreviousStep = previousStep;
-					this.AddStep("overview", lpStep);
+					OverviewStep overviewStep = new OverviewStep();
+					overviewStep.PreviousStep = previousStep;
+					this.AddStep("overview", overviewStep);
 
 					this.AddStep("closer", new CloserStep());
 					this.AddStep("finished", new FinishedStep());
